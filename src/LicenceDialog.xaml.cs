@@ -23,11 +23,12 @@ namespace BitrateTool
         public LicenceDialog()
         {
             InitializeComponent();
-            this.DataContext = this;
 
-            // Runs on a worker thread, so LicenceAgreementText may still be null when the window
-            // first binds; the property raises no change notification.
-            Task.Run(() => { return LoadLicenceAgreement(); });
+            // Loads on a worker thread, which has no UI context to deadlock on, and waits for it:
+            // the property raises no change notification, so the text is read before the window
+            // binds to it.
+            Task.Run(() => { return LoadLicenceAgreement(); }).Wait();
+            this.DataContext = this;
         }
 
         //reads the EULA from rtf file

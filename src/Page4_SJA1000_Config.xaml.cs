@@ -5,7 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 
 using Peak.Can.Bitrate;
-using Peak.Can.Bitrate.CalculationLimits;
+using static Peak.Can.Bitrate.CalculationLimits;
 using BitrateTool.Controls;
 using BitrateTool.Properties;
 

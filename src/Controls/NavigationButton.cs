@@ -24,7 +24,7 @@ namespace BitrateTool.Controls
         public static readonly DependencyProperty CommandProperty = DependencyProperty.Register(nameof(Command), typeof(ICommand), typeof(NavigationButton), new PropertyMetadata(null));
         public static readonly DependencyProperty reverseEnabledColorProperty = DependencyProperty.Register("reverseEnabledColor", typeof(bool), typeof(NavigationButton), new PropertyMetadata(false));
 
-        public event EventHandler<RoutedEventArgs> Clicked;
+        public event EventHandler<RoutedEventArgs> Click;
 
         static NavigationButton()
         {
@@ -45,7 +45,7 @@ namespace BitrateTool.Controls
             }
 
             // Forwards the inner Button's click with the Button as sender, not this control.
-            _navigationButton.Click += (s, e) => Clicked?.Invoke(s, e);
+            _navigationButton.Click += (s, e) => Click?.Invoke(s, e);
             _navigationButton.MouseEnter += OnMouseEnter_NavigationButton;
             _navigationButton.MouseLeave += OnMouseLeave_NavigationButton;
 

@@ -21,7 +21,7 @@ namespace BitrateTool.Controls
 
         public static readonly DependencyProperty CommandProperty = DependencyProperty.Register(nameof(Command), typeof(ICommand), typeof(NavigationButtonDocumentSave), new PropertyMetadata(null));
 
-        public event EventHandler<RoutedEventArgs> Clicked;
+        public event EventHandler<RoutedEventArgs> Click;
 
         static NavigationButtonDocumentSave()
         {
@@ -42,7 +42,7 @@ namespace BitrateTool.Controls
             }
 
             // Clicked is raised with the inner Button as sender, not this control.
-            _navigationButtonDocumentSave.Click += (s, e) => Clicked?.Invoke(s, e);
+            _navigationButtonDocumentSave.Click += (s, e) => Click?.Invoke(s, e);
             _navigationButtonDocumentSave.MouseEnter += OnMouseEnter_NavigationButton;
             _navigationButtonDocumentSave.MouseLeave += OnMouseLeave_NavigationButton;
             _navigationButtonDocumentSave.GotFocus += OnGotFocus_NavigationButton;

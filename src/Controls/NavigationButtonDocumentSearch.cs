@@ -21,7 +21,7 @@ namespace BitrateTool.Controls
 
         public static readonly DependencyProperty CommandProperty = DependencyProperty.Register(nameof(Command), typeof(ICommand), typeof(NavigationButtonDocumentSearch), new PropertyMetadata(null));
 
-        public event EventHandler<RoutedEventArgs> Clicked;
+        public event EventHandler<RoutedEventArgs> Click;
 
         static NavigationButtonDocumentSearch()
         {
@@ -42,7 +42,7 @@ namespace BitrateTool.Controls
             }
 
             // Clicked is raised with the inner Button as sender.
-            _navigationButtonDocument.Click += (s, e) => Clicked?.Invoke(s, e);
+            _navigationButtonDocument.Click += (s, e) => Click?.Invoke(s, e);
             _navigationButtonDocument.MouseEnter += OnMouseEnter_NavigationButton;
             _navigationButtonDocument.MouseLeave += OnMouseLeave_NavigationButton;
             _navigationButtonDocument.GotFocus += OnGotFocus_NavigationButton;
