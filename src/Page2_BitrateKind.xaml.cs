@@ -347,15 +347,14 @@ namespace BitrateTool
             m_bitrateStringHelper.BitrateString = this.txtBitratStringInput.Text;
             if (m_bitrateStringHelper.BitrateValid)
             {
-                // The enabled state follows validity on every keystroke; the icon colour resources
-                // used here are crossed relative to the state.
+                // The enabled state and the icon colour follow validity on every keystroke.
                 btnStringInputNext.isButtonEnabled = true;
-                btnStringInputNext.iconColor = Application.Current.Resources["svgDisabled"] as System.Windows.Media.SolidColorBrush;
+                btnStringInputNext.iconColor = Application.Current.Resources["svgEnabled"] as System.Windows.Media.SolidColorBrush;
             }
             else
             {
                 btnStringInputNext.isButtonEnabled = false;
-                btnStringInputNext.iconColor = Application.Current.Resources["svgEnabled"] as System.Windows.Media.SolidColorBrush;
+                btnStringInputNext.iconColor = Application.Current.Resources["svgDisabled"] as System.Windows.Media.SolidColorBrush;
             }
         }
     }

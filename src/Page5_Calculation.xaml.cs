@@ -104,7 +104,10 @@ namespace BitrateTool
             this.Dispatcher.BeginInvoke((Action)(() =>
             {
                 lsvResults.Items.Clear();
-                var results = m_Calculator.LastResults;
+                // Gateway searches keep only the results that the Ethernet gateway can use.
+                var results = m_Calculator.Mode == BitrateType.Gateway
+                    ? FilterEthernetresults(m_Calculator.LastResults)
+                    : m_Calculator.LastResults;
                 foreach (SingleBitrate result in results)
                 {
                     // add result to listview
