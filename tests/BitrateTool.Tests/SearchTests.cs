@@ -10,28 +10,28 @@ namespace BitrateTool.Tests
     public class SearchTests
     {
         /// <summary>
-        /// Runs the search as the results pages do: LookUpAsync, then the results once
+        /// Runs a search as the results pages do: the lookup, then the results once
         /// OnLookupFinished is raised.
         /// </summary>
-        internal static SingleBitrate[] Search(BitrateSeeker seeker)
+        private static void RunToFinish(Action<LookUpFinishedEventHandler> subscribe, Action lookUp)
         {
             using (var finished = new ManualResetEventSlim())
             {
-                seeker.OnLookupFinished += (sender, args) => finished.Set();
-                seeker.LookUpAsync();
+                subscribe((sender, args) => finished.Set());
+                lookUp();
                 Assert.True(finished.Wait(TimeSpan.FromSeconds(60)));
             }
+        }
+
+        internal static SingleBitrate[] Search(BitrateSeeker seeker)
+        {
+            RunToFinish(handler => seeker.OnLookupFinished += handler, () => seeker.LookUpAsync());
             return seeker.LastResults;
         }
 
         internal static CanFDBitrate[] Search(BitrateSeekerFD seeker)
         {
-            using (var finished = new ManualResetEventSlim())
-            {
-                seeker.OnLookupFinished += (sender, args) => finished.Set();
-                seeker.LookUpBitratesAsync();
-                Assert.True(finished.Wait(TimeSpan.FromSeconds(60)));
-            }
+            RunToFinish(handler => seeker.OnLookupFinished += handler, () => seeker.LookUpBitratesAsync());
             return seeker.LastResults;
         }
 
