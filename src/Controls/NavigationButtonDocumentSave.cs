@@ -41,7 +41,7 @@ namespace BitrateTool.Controls
                 throw new NullReferenceException();
             }
 
-            // Clicked is raised with the inner Button as sender, not this control.
+            // Click is raised with the inner Button as sender, not this control.
             _navigationButtonDocumentSave.Click += (s, e) => Click?.Invoke(s, e);
             _navigationButtonDocumentSave.MouseEnter += OnMouseEnter_NavigationButton;
             _navigationButtonDocumentSave.MouseLeave += OnMouseLeave_NavigationButton;

@@ -41,7 +41,7 @@ namespace BitrateTool.Controls
                 throw new NullReferenceException();
             }
 
-            // Clicked is raised with the inner Button as sender.
+            // Click is raised with the inner Button as sender.
             _navigationButtonDocument.Click += (s, e) => Click?.Invoke(s, e);
             _navigationButtonDocument.MouseEnter += OnMouseEnter_NavigationButton;
             _navigationButtonDocument.MouseLeave += OnMouseLeave_NavigationButton;
