@@ -31,18 +31,7 @@ namespace BitrateTool
             InitializeComponent();
             // Fresh calculator with no clock list; SetDeafultFrequency then sets 80 MHz as the
             // only targeted frequency.
-            m_Calculator = new BitrateSeekerFD(0, 0, 75, 85, 75, 85,
-            			  	    	   (uint) 8,
-                                	   (uint) 385, 
-                                	   (uint) 8, 
-                                	   (uint) 49, 
-                                	   (uint) (UInt32.MaxValue),
-                                	   (uint) (UInt32.MaxValue),
-                                	   (ClockFrequency[]) null,
-                                	   FilterOptions.Frequency,
-                                	   FilterOptions.Frequency,
-                                	   0,
-                                	   0);	
+            m_Calculator = Utility.GetDefaultBitrateSeekerFDValues();
             // The defaults are 500 kbit/s for arbitration and 2 Mbit/s for the data phase.
             AdjustDefaultInformation();
         }
