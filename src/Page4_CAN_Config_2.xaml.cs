@@ -55,11 +55,15 @@ namespace BitrateTool
         /// </summary>
         private void CompileValues()
         {
-            // Clearing the SJW bit first means an unchecked box leaves it off; the XOR only runs
-            // when the bit is set, so it can only clear.
+            // Clearing the SJW and time-quanta bits first means an unchecked box leaves them off;
+            // each XOR only runs when its bit is set, so it can only clear.
             if ((m_Calculator.FilterBy & FilterOptions.SynchronizationJumpWidth) != 0)
             {
                 m_Calculator.FilterBy ^= FilterOptions.SynchronizationJumpWidth;
+            }
+            if ((m_Calculator.FilterBy & FilterOptions.TimeQuanta) != 0)
+            {
+                m_Calculator.FilterBy ^= FilterOptions.TimeQuanta;
             }
             CheckSjwValues();
             CheckBitDurationValues();

@@ -314,12 +314,12 @@ namespace BitrateTool
             var button = sender as Button;
             if (button != null && button.Tag != null)
             {
-                // The "as" cast yields null for an imported CanFDBitrateViewItemDto, so for those
-                // rows nothing is copied.
-                var item = button.Tag as CanFDBitrateViewItem;
-                if (item != null)
+                // The row's item is CanFDBitrateViewItem on calculated or typed rows and
+                // CanFDBitrateViewItemDto on imported ones; both copy their own text, as the
+                // context menu does.
+                if (button.Tag is CanFDBitrateViewItem || button.Tag is CanFDBitrateViewItemDto)
                 {
-                    Clipboard.SetText(item.ToString());
+                    Clipboard.SetText(button.Tag.ToString());
                 }
             }
         }

@@ -201,10 +201,12 @@ namespace BitrateTool
 
         private void GoBack()
         {
-            // Only ArbitrationPhase goes to the CAN config page. Every other mode, SJA1000
-            // included, goes to the SJA1000 config page.
+            // ArbitrationPhase goes to the CAN config page, Gateway to the gateway config page,
+            // every other mode, SJA1000 included, to the SJA1000 config page.
             if (BitrateType.ArbitrationPhase.Equals(m_SavedResults.Mode))
                 PageSwitcher.Switch(new Page4_CAN_Config(Mapper.BitrateMapper.BitrateSeekerMapper(m_SavedResults)));
+            else if (BitrateType.Gateway.Equals(m_SavedResults.Mode))
+                PageSwitcher.Switch(new Page4_Gateway_Config(Mapper.BitrateMapper.BitrateSeekerMapper(m_SavedResults)));
             else
                 PageSwitcher.Switch(new Page4_SJA1000_Config(Mapper.BitrateMapper.BitrateSeekerMapper(m_SavedResults)));
         }
@@ -309,19 +311,20 @@ namespace BitrateTool
 
             if (clickedButton?.Tag != null)
             {
-                // Tag is bound to the row's own item. Rows that are not SingleBitrateViewItem fail
-                // this cast and copy nothing.
+                // Tag is bound to the row's own item: SingleBitrateViewItem on calculated rows and
+                // SingleBitrateViewItemDto on loaded ones. Both copy what the context menu copies.
                 SingleBitrateViewItem item = clickedButton.Tag as SingleBitrateViewItem;
+                SingleBitrateViewItemDto itemDto = clickedButton.Tag as SingleBitrateViewItemDto;
 
-                if (item != null)
+                if (item != null || itemDto != null)
                 {
                     if (txtBtrs.IsVisible)
                     {
-                        Clipboard.SetText(item.BtrsString);
+                        Clipboard.SetText(item != null ? item.BtrsString : itemDto.BtrsString);
                     }
                     else
                     {
-                        Clipboard.SetText(item.ToString());
+                        Clipboard.SetText(clickedButton.Tag.ToString());
                     }
                 }
             }

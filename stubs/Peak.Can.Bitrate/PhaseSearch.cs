@@ -57,18 +57,25 @@ namespace Peak.Can.Bitrate
 
         /// <summary>
         /// The TSEG1/TSEG2 split of quanta - 1 whose sample point lies nearest the middle of the
-        /// wanted range, or null where the filters refuse it.
+        /// wanted range, or null where the filters refuse it. With the SJW filter on, only splits
+        /// whose TSEG2 holds the SJW are candidates.
         /// </summary>
         private static SingleBitrate Split(BitrateType type, ClockFrequency frequency, uint brp, uint quanta, CalculationLimits.DataRanges limits,
             FilterOptions filterBy, double minimumSamplePoint, double maximumSamplePoint, uint sjw)
         {
             double middle = (minimumSamplePoint + maximumSamplePoint) / 2;
+            bool bySjw = filterBy.HasFlag(FilterOptions.SynchronizationJumpWidth);
             uint bestTseg1 = 0;
+
+            if (bySjw && sjw > limits.MaximumSynchronizationJumpWidth)
+            {
+                return null;
+            }
 
             for (uint tseg1 = limits.MinimumTseg1; tseg1 <= limits.MaximumTseg1 && tseg1 < quanta - 1; tseg1++)
             {
                 uint tseg2 = quanta - 1 - tseg1;
-                if (tseg2 > limits.MaximumTseg2)
+                if (tseg2 > limits.MaximumTseg2 || (bySjw && sjw > tseg2))
                 {
                     continue;
                 }
@@ -90,16 +97,7 @@ namespace Peak.Can.Bitrate
                 return null;
             }
 
-            uint resultSjw = Math.Min(bestTseg2, limits.MaximumSynchronizationJumpWidth);
-            if (filterBy.HasFlag(FilterOptions.SynchronizationJumpWidth))
-            {
-                if (sjw > bestTseg2 || sjw > limits.MaximumSynchronizationJumpWidth)
-                {
-                    return null;
-                }
-                resultSjw = sjw;
-            }
-
+            uint resultSjw = bySjw ? sjw : Math.Min(bestTseg2, limits.MaximumSynchronizationJumpWidth);
             return new SingleBitrate(type, frequency, brp, bestTseg1, bestTseg2, resultSjw, SampleMode.OneSample);
         }
     }

@@ -150,10 +150,18 @@ namespace BitrateTool.Tests
 
             BitrateSeeker sjw = ClassicSeeker();
             sjw.FilterBy |= FilterOptions.SynchronizationJumpWidth;
-            sjw.SynchronizationJumpWidth = 3;
+            sjw.SynchronizationJumpWidth = 128;
             results = Search(sjw);
             Assert.InRange(results.Length, 1, all - 1);
-            Assert.All(results, r => Assert.Equal(3u, r.SJW));
+            Assert.All(results, r => Assert.Equal(128u, r.SJW));
+            Assert.Contains(results, r => r.Frequency == ClockFrequency.Mhz_80 && r.BRP == 1 && r.TSEG1 == 31 && r.TSEG2 == 128);
+
+            // The SJW the SJA1000 config page offers: only splits whose TSEG2 holds it are taken.
+            var sja1000 = new BitrateSeeker(500000, BitrateType.SJA1000, 75, 85, 8, 385, 4,
+                new[] { ClockFrequency.Mhz_08 }, FilterOptions.Frequency | FilterOptions.SynchronizationJumpWidth);
+            Assert.Equal(new[] { "1 11 4 75.00 % C03Ah", "2 3 4 50.00 % C132h" },
+                Search(sja1000).Select(r => new SingleBitrateViewItem(r))
+                    .Select(i => $"{i.BRP} {i.TSEG1} {i.TSEG2} {i.SamplePoint} {i.BtrsString}"));
         }
     }
 }
