@@ -63,9 +63,12 @@ namespace BitrateTool
         {
             InitializeComponent();
             this.WindowStartupLocation = System.Windows.WindowStartupLocation.CenterOwner;
-            // Owner must be set for CenterOwner to work; it is the application's main window, so
-            // this fails to centre if none exists yet.
-            this.Owner = Application.Current.MainWindow;
+            // Owner must be set for CenterOwner to work; it is the application's main window. A
+            // dialog that is the first window became the main window itself and keeps no owner.
+            if (Application.Current.MainWindow != this)
+            {
+                this.Owner = Application.Current.MainWindow;
+            }
 
             //As per conventions, widow itslef is the Datacontext for this case.
             this.DataContext = this; //sets the datacontext for binding

@@ -247,25 +247,33 @@ namespace BitrateTool
                         return;
                     }
 
-                    // The type check parses the JSON once, then the text is deserialized again
-                    // into the matching DTO.
-                    if (CheckBitrateType(jsonResult).Equals(CANFD_TYPE))
+                    // A file that is not a saved result is reported as a warning, like a blank one.
+                    try
                     {
-                        BitrateSeekerFDDto deserializedProduct = JsonConvert.DeserializeObject<BitrateSeekerFDDto>(jsonResult);
-                        // A null result (e.g. from the literal JSON "null") is ignored and no page
-                        // opens.
-                        if (deserializedProduct != null)
+                        // The type check parses the JSON once, then the text is deserialized again
+                        // into the matching DTO.
+                        if (CheckBitrateType(jsonResult).Equals(CANFD_TYPE))
                         {
-                            PageSwitcher.Switch(new Page5_CANFD_Calculation(deserializedProduct));
+                            BitrateSeekerFDDto deserializedProduct = JsonConvert.DeserializeObject<BitrateSeekerFDDto>(jsonResult);
+                            // A null result (e.g. from the literal JSON "null") is ignored and no
+                            // page opens.
+                            if (deserializedProduct != null)
+                            {
+                                PageSwitcher.Switch(new Page5_CANFD_Calculation(deserializedProduct));
+                            }
+                        }
+                        else
+                        {
+                            BitrateSeekerDto deserializedProduct = JsonConvert.DeserializeObject<BitrateSeekerDto>(jsonResult);
+                            if (deserializedProduct != null)
+                            {
+                                PageSwitcher.Switch(new Page5_Calculation(deserializedProduct));
+                            }
                         }
                     }
-                    else
+                    catch (Exception)
                     {
-                        BitrateSeekerDto deserializedProduct = JsonConvert.DeserializeObject<BitrateSeekerDto>(jsonResult);
-                        if (deserializedProduct != null)
-                        {
-                            PageSwitcher.Switch(new Page5_Calculation(deserializedProduct));
-                        }
+                        Utility.ShowMessageDialog(BitrateTool.Properties.Resources.EN_MessageDialogWarningTitle, BitrateTool.Properties.Resources.EN_MessageDialogWrongFileFormatWarning, DialogType.Warning);
                     }
                 }
             }
@@ -291,8 +299,7 @@ namespace BitrateTool
             }
             catch (Exception ex)
             {
-                // Parse errors are rethrown with a format message; the load handler does not catch
-                // them.
+                // Parse errors are rethrown with a format message; the load handler reports them.
                 throw new Exception("Wrong file format." + ex.Message);
             }
         }

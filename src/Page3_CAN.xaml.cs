@@ -147,9 +147,9 @@ namespace BitrateTool
             // 1500000 bit/s.
             double temp_value = (Math.Pow(1000, cbbUnit.SelectedIndex) * Convert.ToDouble(txtBitrate.Text));
             m_Calculator.Mode = BitrateType.Both;
-            // Convert.ToInt32 rounds the product to the nearest whole bit rate and throws
-            // OverflowException above Int32.MaxValue.
-            m_Calculator.TargetedBitsPerSecond = Convert.ToInt32(temp_value);
+            // Convert.ToInt32 rounds the product to the nearest whole bit rate; a rate above
+            // Int32.MaxValue is held there, which no clock reaches.
+            m_Calculator.TargetedBitsPerSecond = Convert.ToInt32(Math.Min(temp_value, int.MaxValue));
             m_Calculator.BitrateTolerance = Convert.ToDouble(txtTolerance.Text);
             m_Calculator.AllowTolerance = chbAllowBitrateDev.isCheckboxChecked;
             return true;
@@ -184,9 +184,9 @@ namespace BitrateTool
         /// </summary>
         private void txtBitrate_LostFocus(object sender, RoutedEventArgs e)
         {
-            // An empty or non-positive rate is replaced by 1 in the selected unit, so
-            // CompileValues never converts an empty string.
-            if (txtBitrate.Text == string.Empty || double.Parse(txtBitrate.Text) <= 0)
+            // An empty, unreadable (e.g. a lone separator) or non-positive rate is replaced by 1 in
+            // the selected unit, so CompileValues never converts such a string.
+            if (!double.TryParse(txtBitrate.Text, out double bitrate) || bitrate <= 0)
             {
                 txtBitrate.Text = "1";
             }
@@ -202,9 +202,9 @@ namespace BitrateTool
 
         private void CheckToleranceValue()
         {
-            // Empty or negative input becomes 0; the second check then caps the value at 5, so the
-            // tolerance always ends within 0 to 5.
-            if (txtTolerance.Text == string.Empty || double.Parse(txtTolerance.Text) < 0)
+            // Empty, unreadable or negative input becomes 0; the second check then caps the value
+            // at 5, so the tolerance always ends within 0 to 5.
+            if (!double.TryParse(txtTolerance.Text, out double tolerance) || tolerance < 0)
             {
                 txtTolerance.Text = "0";
             }

@@ -193,12 +193,12 @@ namespace BitrateTool
         private Boolean CompileValues()
         {
             // Arbitration rate: 500 with kbit/s selected gives 1000^1 * 500 = 500000 bit/s;
-            // Convert.ToInt32 rounds and throws above Int32.MaxValue.
+            // Convert.ToInt32 rounds, and a rate above Int32.MaxValue is held there.
             double temp_value = (Math.Pow(1000, cbbUnitStd.SelectedIndex) * Convert.ToDouble(txtBitrateStd.Text));
-            m_Calculator.TargetedArbitrationBitsPerSecond = Convert.ToInt32(temp_value);
+            m_Calculator.TargetedArbitrationBitsPerSecond = Convert.ToInt32(Math.Min(temp_value, int.MaxValue));
             // Data rate: 2 with Mbit/s selected gives 1000^2 * 2 = 2000000 bit/s.
             temp_value = (Math.Pow(1000, cbbUnitFD.SelectedIndex) * Convert.ToDouble(txtBitrateFD.Text));
-            m_Calculator.TargetedDataBitsPerSecond = Convert.ToInt32(temp_value);
+            m_Calculator.TargetedDataBitsPerSecond = Convert.ToInt32(Math.Min(temp_value, int.MaxValue));
             m_Calculator.AllowArbitrationTolerance = chbAllowNomDev.isCheckboxChecked;
             m_Calculator.ArbitrationBitrateTolerance = Convert.ToDouble(txtToleranceStd.Text);
             m_Calculator.AllowDataTolerance=chbAllowDataBitrateDev.isCheckboxChecked;
@@ -235,9 +235,9 @@ namespace BitrateTool
         private void txtBitrate_LostFocus(object sender, RoutedEventArgs e)
         {
             var textbox = sender as TextBox;
-            // Shared by both rate boxes through the sender; an empty or non-positive value becomes
-            // 1 in that box's unit.
-            if (textbox.Text == string.Empty || double.Parse(textbox.Text) <= 0)
+            // Shared by both rate boxes through the sender; an empty, unreadable or non-positive
+            // value becomes 1 in that box's unit.
+            if (!double.TryParse(textbox.Text, out double bitrate) || bitrate <= 0)
             {
                 textbox.Text = "1";
             }
@@ -251,7 +251,7 @@ namespace BitrateTool
             var textbox = sender as TextBox;
             // Shared by both tolerance boxes; values end in the range 1 to 5, a narrower floor
             // than the 0 used on the classic CAN page.
-            if (textbox.Text == string.Empty || double.Parse(textbox.Text) < 1)
+            if (!double.TryParse(textbox.Text, out double tolerance) || tolerance < 1)
             {
                 textbox.Text = "1";
             }

@@ -113,9 +113,9 @@ namespace BitrateTool
 
             //save
             this.m_Calculator.Mode = BitrateType.Generated;
-            // Convert.ToInt32 rounds to the nearest integer and throws OverflowException above
-            // int.MaxValue bit/s.
-            this.m_Calculator.TargetedBitsPerSecond = Convert.ToInt32(bitrateValue);
+            // Convert.ToInt32 rounds to the nearest integer; a rate above int.MaxValue bit/s is
+            // held there, which no clock reaches.
+            this.m_Calculator.TargetedBitsPerSecond = Convert.ToInt32(Math.Min(bitrateValue, int.MaxValue));
 
             //save the bitrate tolerance
             m_Calculator.BitrateTolerance = Convert.ToDouble(this.txtTolerance.Text);
@@ -145,8 +145,8 @@ namespace BitrateTool
         //check inputs and prevent wrong inputs
         private void txtBitrate_LostFocus(object sender, RoutedEventArgs e)
         {
-            // An empty or non-positive bitrate becomes 1.
-            if (this.txtBitrate.Text == string.Empty || Double.Parse(this.txtBitrate.Text) <= 0.0)
+            // An empty, unreadable or non-positive bitrate becomes 1.
+            if (!Double.TryParse(this.txtBitrate.Text, out double bitrate) || bitrate <= 0.0)
             {
                 this.txtBitrate.Text = "1";
             }
@@ -155,9 +155,9 @@ namespace BitrateTool
         //check inputs and prevent wrong inputs
         private void txtTolerance_LostFocus(object sender, RoutedEventArgs e)
         {
-            // Keeps the tolerance within 1 to 5; empty or non-positive becomes 1, anything above 5
-            // becomes 5.
-            if (this.txtTolerance.Text == string.Empty || Double.Parse(this.txtTolerance.Text) <= 0.0)
+            // Keeps the tolerance within 1 to 5; empty, unreadable or non-positive becomes 1,
+            // anything above 5 becomes 5.
+            if (!Double.TryParse(this.txtTolerance.Text, out double tolerance) || tolerance <= 0.0)
             {
                 this.txtTolerance.Text = "1";
             }

@@ -118,7 +118,8 @@ namespace BitrateTool
             double multiplicator = Math.Pow(1000, cbbUnit.SelectedIndex);
             double bitrate = Convert.ToDouble(txtBitrate.Text);
             m_Calculator.Mode = BitrateType.ClassicalController;
-            m_Calculator.TargetedBitsPerSecond = Convert.ToInt32(multiplicator * bitrate);
+            // A rate above int.MaxValue bit/s is held there, which no clock reaches.
+            m_Calculator.TargetedBitsPerSecond = Convert.ToInt32(Math.Min(multiplicator * bitrate, int.MaxValue));
             m_Calculator.BitrateTolerance = Convert.ToDouble(txtTolerance.Text);
             m_Calculator.AllowTolerance = chbAllowDataBitrateDev.isCheckboxChecked;
             return true;
@@ -142,15 +143,15 @@ namespace BitrateTool
         }
 
         private void txtBitrate_LostFocus(object sender, RoutedEventArgs e) {
-            // An empty or non-positive bitrate falls back to 1 in the selected unit.
-            if ((txtBitrate.Text == string.Empty) || (double.Parse(txtBitrate.Text) <= 0)) {
+            // An empty, unreadable or non-positive bitrate falls back to 1 in the selected unit.
+            if (!double.TryParse(txtBitrate.Text, out double bitrate) || (bitrate <= 0)) {
                 txtBitrate.Text = "1";
             }
         }
 
         private void txtTolerance_LostFocus(object sender, RoutedEventArgs e) {
-            // The tolerance is held within 1 to 5. Empty input also falls back to 1.
-            if ((txtTolerance.Text == string.Empty) || (double.Parse(txtTolerance.Text) <= 0)) {
+            // The tolerance is held within 1 to 5. Empty or unreadable input also falls back to 1.
+            if (!double.TryParse(txtTolerance.Text, out double tolerance) || (tolerance <= 0)) {
                 txtTolerance.Text = "1";
             }
             if (double.Parse(txtTolerance.Text) > 5) {

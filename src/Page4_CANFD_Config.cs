@@ -228,13 +228,13 @@ namespace BitrateTool
             TextBox textBoxRelatedToEvent = sender as TextBox;
             // Sample points are clamped to 1 to 100, in percent. An out-of-order pair is swapped
             // in the same way as the time quanta.
-            if ((textBoxRelatedToEvent.Text == string.Empty) || (int.Parse(textBoxRelatedToEvent.Text) < minimumSamplePoint)) {
+            if ((textBoxRelatedToEvent.Text == string.Empty) || (double.Parse(textBoxRelatedToEvent.Text) < minimumSamplePoint)) {
                 textBoxRelatedToEvent.Text = "1";
             }
-            if (int.Parse(textBoxRelatedToEvent.Text) > maximumSamplePoint) {
+            if (double.Parse(textBoxRelatedToEvent.Text) > maximumSamplePoint) {
                 textBoxRelatedToEvent.Text = "100";
             }
-            if (int.Parse(txtSamplePointFrom.Text) > int.Parse(txtSamplePointTo.Text)) {
+            if (double.Parse(txtSamplePointFrom.Text) > double.Parse(txtSamplePointTo.Text)) {
                 String inBetween = txtSamplePointFrom.Text;
                 txtSamplePointFrom.Text = txtSamplePointTo.Text;
                 txtSamplePointTo.Text = inBetween;
@@ -255,10 +255,10 @@ namespace BitrateTool
         }
 
         private void btnNext_Click(object sender, RoutedEventArgs e) {
-            // Values are compiled only when a new page is created. When stepping forward through
-            // history, the entries on this page are not written back.
+            // Values are compiled before stepping forward through history too, so the next page
+            // searches with the entries on this page.
+            CompileValues();
             if (!PageSwitcher.StepForward()) {
-                CompileValues();
                 PageSwitcher.Switch(m_ConfigPage ?? (m_ConfigPage = new Page4_CANFD_Config_2(m_Calculator)));
             }
         }

@@ -168,18 +168,18 @@ namespace BitrateTool
         {
             TextBox inputBox = sender as TextBox;
 
-            // The sample point is kept as a whole percentage from 1 to 100. An empty box becomes
-            // 1.
-            if ((inputBox.Text == string.Empty) || int.Parse(inputBox.Text) < 1)
+            // The sample point is kept as a percentage from 1 to 100; a loaded value may hold a
+            // fraction. An empty box becomes 1.
+            if ((inputBox.Text == string.Empty) || double.Parse(inputBox.Text) < 1)
             {
                 inputBox.Text = "1";
             }
-            if (int.Parse(inputBox.Text) > 100)
+            if (double.Parse(inputBox.Text) > 100)
             {
                 inputBox.Text = "100";
             }
             // The ordering check reads both boxes, so leaving either box can swap the pair.
-            if (int.Parse(txtSamplePointFrom.Text) > int.Parse(txtSamplePointTo.Text))
+            if (double.Parse(txtSamplePointFrom.Text) > double.Parse(txtSamplePointTo.Text))
             {
                 var temp = txtSamplePointFrom.Text;
                 txtSamplePointFrom.Text = txtSamplePointTo.Text;

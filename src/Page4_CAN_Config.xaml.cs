@@ -193,17 +193,17 @@ namespace BitrateTool
         {
             TextBox inputBox = sender as TextBox;
 
-            if ((inputBox.Text == string.Empty) || int.Parse(inputBox.Text) < 1)
+            if ((inputBox.Text == string.Empty) || double.Parse(inputBox.Text) < 1)
             {
                 inputBox.Text = "1";
             }
-            if (int.Parse(inputBox.Text) > 100)
+            if (double.Parse(inputBox.Text) > 100)
             {
                 inputBox.Text = "100";
             }
             // Swapping keeps From no larger than To. For example, From 90 and To 60 become From 60
             // and To 90.
-            if (int.Parse(txtSamplePointFrom.Text) > int.Parse(txtSamplePointTo.Text))
+            if (double.Parse(txtSamplePointFrom.Text) > double.Parse(txtSamplePointTo.Text))
             {
                 var temp = txtSamplePointFrom.Text;
                 txtSamplePointFrom.Text = txtSamplePointTo.Text;

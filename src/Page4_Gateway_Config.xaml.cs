@@ -43,10 +43,9 @@ namespace BitrateTool
         private void CheckBitDurationValues()
         {
             chbTimeQuanta.isCheckboxChecked = (m_Calculator.FilterBy & FilterOptions.TimeQuanta) != 0;
-            // Unlike the sample point, these boxes start at the full gateway range, not the
-            // seeker's stored counts.
-            txtTimeQuantaFrom.Text = m_dataRanges.MinimumTimeQuanta.ToString();
-            txtTimeQuantaTo.Text = m_dataRanges.MaximumTimeQuanta.ToString();
+            // The seeker's stored counts are shown within the gateway range, as the SJW below.
+            txtTimeQuantaFrom.Text = Math.Max(m_Calculator.MinimumTimeQuantumCount, m_dataRanges.MinimumTimeQuanta).ToString();
+            txtTimeQuantaTo.Text = Math.Min(m_Calculator.MaximumTimeQuantumCount, m_dataRanges.MaximumTimeQuanta).ToString();
         }
 
         private void CheckSjwValues()
@@ -76,8 +75,8 @@ namespace BitrateTool
             if (chbSamplePoint.isCheckboxChecked)
             {
                 m_Calculator.FilterBy |= FilterOptions.SamplePoint;
-                // txtSamplePoint_LostFocus limits these to whole numbers from 1 to 100; they are
-                // stored here as doubles.
+                // txtSamplePoint_LostFocus limits these to numbers from 1 to 100; they are stored
+                // here as doubles.
                 m_Calculator.MinimumSamplePoint = Convert.ToDouble(txtSamplePointFrom.Text);
                 m_Calculator.MaximumSamplePoint = Convert.ToDouble(txtSamplePointTo.Text);
             }
@@ -147,19 +146,19 @@ namespace BitrateTool
         private void txtSamplePoint_LostFocus(object sender, RoutedEventArgs e)
         {
             TextBox txtInput = sender as TextBox;
-            // Empty is tested first so int.Parse never sees empty text; the value is then held to
-            // 1..100.
-            if (txtInput.Text == string.Empty || (int.Parse(txtInput.Text) < 1))
+            // Empty is tested first so double.Parse never sees empty text; the value is then held
+            // to 1..100.
+            if (txtInput.Text == string.Empty || (double.Parse(txtInput.Text) < 1))
             {
                 txtInput.Text = "1";
             }
-            if (int.Parse(txtInput.Text) > 100)
+            if (double.Parse(txtInput.Text) > 100)
             {
                 txtInput.Text = "100";
             }
             // Runs after clamping, so both swapped values are already in range; e.g. From 80, To
             // 60 becomes From 60, To 80.
-            if (int.Parse(txtSamplePointFrom.Text) > int.Parse(txtSamplePointTo.Text))
+            if (double.Parse(txtSamplePointFrom.Text) > double.Parse(txtSamplePointTo.Text))
             {
                 string toSwap = txtSamplePointFrom.Text;
                 txtSamplePointFrom.Text = txtSamplePointTo.Text;

@@ -176,22 +176,22 @@ namespace BitrateTool
 		{
 			TextBox senderTextBox = sender as TextBox;
 
-			// Sample point is limited to whole percentages from 1 to 100, empty counting as too
-			// low.
+			// Sample point is limited to percentages from 1 to 100 (a loaded one may hold a
+			// fraction), empty counting as too low.
 			if ((senderTextBox.Text == string.Empty) ||
-				(int.Parse(senderTextBox.Text) < 1))
+				(double.Parse(senderTextBox.Text) < 1))
 			{
 				senderTextBox.Text = "1";
 			}
 
-			if (int.Parse(senderTextBox.Text) > 100)
+			if (double.Parse(senderTextBox.Text) > 100)
 			{
 				senderTextBox.Text = "100";
 			}
 
-			// Swapping keeps From at or below To; both boxes hold whole numbers from 1 to 100 at
+			// Swapping keeps From at or below To; both boxes hold numbers from 1 to 100 at
 			// this point only if each was clamped on its own focus loss.
-			if (int.Parse(this.txtSamplePointFrom.Text) > int.Parse(this.txtSamplePointTo.Text))
+			if (double.Parse(this.txtSamplePointFrom.Text) > double.Parse(this.txtSamplePointTo.Text))
 			{
 				string oldValue = this.txtSamplePointFrom.Text;
 

@@ -55,6 +55,9 @@ namespace BitrateTool.Helpers
         /// </summary>
         private void CheckBitrateString()
         {
+            // Results of an earlier string are dropped, so only the current one can be read.
+            NonFdBitrate = null;
+            FDBitrate = null;
             if (m_bitrateString == null)
             {
                 BitrateValid = false;
@@ -115,8 +118,6 @@ namespace BitrateTool.Helpers
                     }
                     else
                     {
-                        // NonFdBitrate is not cleared here, so it can still hold the result of an
-                        // earlier string.
                         BitrateValid = false;
                     }
                 }

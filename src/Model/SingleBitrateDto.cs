@@ -41,7 +41,7 @@ namespace BitrateTool.Model
 
         public uint SJW { get; set; }
 
-        public SampleMode SampleCount { private get; set; }
+        public SampleMode SampleCount { private get { return m_SampleCount; } set { m_SampleCount = value; } }
 
         public uint TSEG2 { get; set; }
 
