@@ -4,13 +4,6 @@ using System.Windows.Controls.Primitives;
 
 namespace BitrateTool
 {
-    public enum DialogType
-    {
-        Info,
-        Warning,
-        Error
-    }
-
     /// <summary>
     /// Contract for the host that switches pages; GoBack and GoForward return bool, presumably
     /// whether navigation happened.

@@ -1,0 +1,9 @@
+namespace BitrateTool
+{
+    public enum DialogType
+    {
+        Info,
+        Warning,
+        Error
+    }
+}
