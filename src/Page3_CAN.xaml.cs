@@ -35,7 +35,7 @@ namespace BitrateTool
         public Page3_CAN()
         {
             InitializeComponent();
-            m_Calculator = Utility.GetDefaultBitrateSeekerValus();
+            m_Calculator = Utility.GetDefaultBitrateSeekerValues();
             AdjustDefaultInformation();
         }
 
@@ -57,7 +57,7 @@ namespace BitrateTool
         private void AdjustDefaultInformation()
         {
             SetDefaultFrequency();
-            SetCommonDeafultValues();
+            SetCommonDefaultValues();
         }
 
         /// <summary>
@@ -75,7 +75,7 @@ namespace BitrateTool
 
         private void AdjustInformation()
         {
-            SetCommonDeafultValues();
+            SetCommonDefaultValues();
             SetBitrateUnit();
             SetBitrateToleranceValue();
         }
@@ -83,7 +83,7 @@ namespace BitrateTool
         /// <summary>
         /// set descriptions, bitrate units and default bitrate
         /// </summary>
-        private void SetCommonDeafultValues()
+        private void SetCommonDefaultValues()
         {
             txtDescriptionBitrate.Text = BitrateTool.Properties.Resources.EN_CAN_BitrateToSearch;
             txtDescriptionTolerance.Text = BitrateTool.Properties.Resources.EN_CAN_BitrateTolerance;
@@ -145,11 +145,11 @@ namespace BitrateTool
         {
             // The unit index is the exponent: "1.5" with Mbit/s selected gives 1000^2 * 1.5 =
             // 1500000 bit/s.
-            double temp_value = (Math.Pow(1000, cbbUnit.SelectedIndex) * Convert.ToDouble(txtBitrate.Text));
+            double bitrateValue = (Math.Pow(1000, cbbUnit.SelectedIndex) * Convert.ToDouble(txtBitrate.Text));
             m_Calculator.Mode = BitrateType.Both;
             // Convert.ToInt32 rounds the product to the nearest whole bit rate; a rate above
             // Int32.MaxValue is held there, which no clock reaches.
-            m_Calculator.TargetedBitsPerSecond = Convert.ToInt32(Math.Min(temp_value, int.MaxValue));
+            m_Calculator.TargetedBitsPerSecond = Convert.ToInt32(Math.Min(bitrateValue, int.MaxValue));
             m_Calculator.BitrateTolerance = Convert.ToDouble(txtTolerance.Text);
             m_Calculator.AllowTolerance = chbAllowBitrateDev.isCheckboxChecked;
             return true;
@@ -162,12 +162,12 @@ namespace BitrateTool
         {
             var textbox = sender as TextBox;
             string fulltextInput = textbox.Text + e.Text;
-            String decimalSeperator = Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+            String decimalSeparator = Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator;
             double parseValue;
             // A keystroke is rejected unless the resulting text parses as a double and holds only
             // digits and the current culture's decimal separator, so signs and exponents cannot be
             // typed.
-            e.Handled = !double.TryParse(fulltextInput, out parseValue) || fulltextInput.ToCharArray().Any(c => !Char.IsDigit(c) && !(decimalSeperator.Contains(c)));
+            e.Handled = !double.TryParse(fulltextInput, out parseValue) || fulltextInput.ToCharArray().Any(c => !Char.IsDigit(c) && !(decimalSeparator.Contains(c)));
         }
 
         /// <summary>

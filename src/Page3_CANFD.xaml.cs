@@ -29,7 +29,7 @@ namespace BitrateTool
         public Page3_CANFD()
         {
             InitializeComponent();
-            // Fresh calculator with no clock list; SetDeafultFrequency then sets 80 MHz as the
+            // Fresh calculator with no clock list; SetDefaultFrequency then sets 80 MHz as the
             // only targeted frequency.
             m_Calculator = Utility.GetDefaultBitrateSeekerFDValues();
             // The defaults are 500 kbit/s for arbitration and 2 Mbit/s for the data phase.
@@ -49,7 +49,7 @@ namespace BitrateTool
         #region Default Value Adjustments
         private void AdjustDefaultInformation()
         {
-            SetDeafultFrequency();
+            SetDefaultFrequency();
             SetCommonDefaultValues();
             txtBitrateStd.Text = "500";
             // Each unit index is also the power of 1000 used in CompileValues, so the item order
@@ -64,7 +64,7 @@ namespace BitrateTool
         /// <summary>
         /// set default frequency
         /// </summary>
-        private void SetDeafultFrequency()
+        private void SetDefaultFrequency()
         {
             ClockFrequency[] frequency = { ClockFrequency.Mhz_80 };
             m_Calculator.TargetedFrequencies = frequency;
@@ -76,10 +76,10 @@ namespace BitrateTool
         private void AdjustInformation()
         {
             SetCommonDefaultValues();
-            SetNomunalBitrateUnit();
+            SetNominalBitrateUnit();
             SetDataBitrateUnit();
             SetNominalDeviationValue();
-            SetDataBitarteDeviationValue();
+            SetDataBitrateDeviationValue();
         }
 
         /// <summary>
@@ -107,7 +107,7 @@ namespace BitrateTool
         /// <summary>
         /// set NominalBitrate
         /// </summary>
-        private void SetNomunalBitrateUnit()
+        private void SetNominalBitrateUnit()
         {
             double bitrate = m_Calculator.TargetedArbitrationBitsPerSecond;
             // Picks the largest unit that keeps the shown value at or above 1, e.g. 2000000
@@ -176,7 +176,7 @@ namespace BitrateTool
         /// <summary>
         /// set DataBitrateToleranceValue
         /// </summary>
-        private void SetDataBitarteDeviationValue()
+        private void SetDataBitrateDeviationValue()
         {
             chbAllowDataBitrateDev.isCheckboxChecked = m_Calculator.AllowDataTolerance;
             txtToleranceFD.Text = m_Calculator.DataBitrateTolerance.ToString();
@@ -194,11 +194,11 @@ namespace BitrateTool
         {
             // Arbitration rate: 500 with kbit/s selected gives 1000^1 * 500 = 500000 bit/s;
             // Convert.ToInt32 rounds, and a rate above Int32.MaxValue is held there.
-            double temp_value = (Math.Pow(1000, cbbUnitStd.SelectedIndex) * Convert.ToDouble(txtBitrateStd.Text));
-            m_Calculator.TargetedArbitrationBitsPerSecond = Convert.ToInt32(Math.Min(temp_value, int.MaxValue));
+            double bitrateValue = (Math.Pow(1000, cbbUnitStd.SelectedIndex) * Convert.ToDouble(txtBitrateStd.Text));
+            m_Calculator.TargetedArbitrationBitsPerSecond = Convert.ToInt32(Math.Min(bitrateValue, int.MaxValue));
             // Data rate: 2 with Mbit/s selected gives 1000^2 * 2 = 2000000 bit/s.
-            temp_value = (Math.Pow(1000, cbbUnitFD.SelectedIndex) * Convert.ToDouble(txtBitrateFD.Text));
-            m_Calculator.TargetedDataBitsPerSecond = Convert.ToInt32(Math.Min(temp_value, int.MaxValue));
+            bitrateValue = (Math.Pow(1000, cbbUnitFD.SelectedIndex) * Convert.ToDouble(txtBitrateFD.Text));
+            m_Calculator.TargetedDataBitsPerSecond = Convert.ToInt32(Math.Min(bitrateValue, int.MaxValue));
             m_Calculator.AllowArbitrationTolerance = chbAllowNomDev.isCheckboxChecked;
             m_Calculator.ArbitrationBitrateTolerance = Convert.ToDouble(txtToleranceStd.Text);
             m_Calculator.AllowDataTolerance=chbAllowDataBitrateDev.isCheckboxChecked;

@@ -28,7 +28,7 @@ namespace BitrateTool
         //set default values
         private void AdjustDefaultInformation()
         {
-            SetCommonDeafultValues();
+            SetCommonDefaultValues();
 
             //bitrate edit box
             this.txtBitrate.Text = "500";
@@ -49,13 +49,13 @@ namespace BitrateTool
         //adjust the gui after data is transmitted
         private void AdjustInformation()
         {
-            SetCommonDeafultValues();
+            SetCommonDefaultValues();
             SetBitrateUnitValues();
             SetBitrateToleranceValue();
         }
 
         //sets the common info
-        private void SetCommonDeafultValues()
+        private void SetCommonDefaultValues()
         {
             this.txtDescriptionBitrate.Text = Properties.Resources.EN_Gateway_BitrateToSearch;
             this.txtDescriptionTolerance.Text = Properties.Resources.EN_Gateway_BitrateTolerance;

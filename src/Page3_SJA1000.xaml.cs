@@ -45,7 +45,7 @@ namespace BitrateTool
         /// Adjusts the default information.
         /// </summary>
         void AdjustDefaultInformation() {
-            SetCommonDeafultValues();
+            SetCommonDefaultValues();
             txtBitrate.Text = "500";
             cbbUnit.SelectedIndex = 1;
             cbbUnit.Tag = 1;
@@ -55,7 +55,7 @@ namespace BitrateTool
         /// Adjusts the information.
         /// </summary>
         void AdjustInformation() {
-            SetCommonDeafultValues();
+            SetCommonDefaultValues();
             SetBitrateUnitValues();
             SetBitrateToleranceValue();
         }
@@ -63,7 +63,7 @@ namespace BitrateTool
         /// <summary>
         /// Sets the common deafult values.
         /// </summary>
-        void SetCommonDeafultValues() {
+        void SetCommonDefaultValues() {
             txtDescriptionBitrate.Text = Properties.Resources.EN_SJA1000_BitrateToSearch;
             txtDescriptionTolerance.Text = Properties.Resources.EN_SJA1000_BitrateTolerance;
             // Items are appended, not replaced, so this must run only once per page instance. The

@@ -49,34 +49,34 @@ namespace BitrateTool
         private void CheckFrequencyValues() {
             // A clock is checked only if it is found in the calculator's list. Boxes are never
             // cleared here, so any state from the markup is kept.
-            int constrainState_20 = Array.FindIndex(m_Calculator.TargetedFrequencies, x => x == ClockFrequency.Mhz_20);
-            int constrainState_24 = Array.FindIndex(m_Calculator.TargetedFrequencies, x => x == ClockFrequency.Mhz_24);
-            int constrainState_30 = Array.FindIndex(m_Calculator.TargetedFrequencies, x => x == ClockFrequency.Mhz_30);
-            int constrainState_40 = Array.FindIndex(m_Calculator.TargetedFrequencies, x => x == ClockFrequency.Mhz_40);
-            int constrainState_60 = Array.FindIndex(m_Calculator.TargetedFrequencies, x => x == ClockFrequency.Mhz_60);
-            int constrainState_80 = Array.FindIndex(m_Calculator.TargetedFrequencies, x => x == ClockFrequency.Mhz_80);
+            int clockFrequency20 = Array.FindIndex(m_Calculator.TargetedFrequencies, x => x == ClockFrequency.Mhz_20);
+            int clockFrequency24 = Array.FindIndex(m_Calculator.TargetedFrequencies, x => x == ClockFrequency.Mhz_24);
+            int clockFrequency30 = Array.FindIndex(m_Calculator.TargetedFrequencies, x => x == ClockFrequency.Mhz_30);
+            int clockFrequency40 = Array.FindIndex(m_Calculator.TargetedFrequencies, x => x == ClockFrequency.Mhz_40);
+            int clockFrequency60 = Array.FindIndex(m_Calculator.TargetedFrequencies, x => x == ClockFrequency.Mhz_60);
+            int clockFrequency80 = Array.FindIndex(m_Calculator.TargetedFrequencies, x => x == ClockFrequency.Mhz_80);
 
-            if (constrainState_20 != -1) {
+            if (clockFrequency20 != -1) {
                 chb20MHz.isCheckboxChecked = true;
             }
 
-            if (constrainState_24 != -1) {
+            if (clockFrequency24 != -1) {
                 chb24MHz.isCheckboxChecked = true;
             }
 
-            if (constrainState_30 != -1) {
+            if (clockFrequency30 != -1) {
                 chb30MHz.isCheckboxChecked = true;
             }
 
-            if (constrainState_40 != -1) {
+            if (clockFrequency40 != -1) {
                 chb40MHz.isCheckboxChecked = true;
             }
 
-            if (constrainState_60 != -1) {
+            if (clockFrequency60 != -1) {
                 chb60MHz.isCheckboxChecked = true;
             }
 
-            if (constrainState_80 != -1) {
+            if (clockFrequency80 != -1) {
                 chb80MHz.isCheckboxChecked = true;
             }
         }

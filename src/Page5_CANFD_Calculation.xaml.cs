@@ -55,11 +55,11 @@ namespace BitrateTool
             AdjustInformationAsync();
         }
 
-        public Page5_CANFD_Calculation(BitrateSeekerFDDto savedResultes)
+        public Page5_CANFD_Calculation(BitrateSeekerFDDto savedResults)
         {
             InitializeComponent();
-            m_SavedResults = savedResultes;
-            ImportResults(savedResultes.LastResults);
+            m_SavedResults = savedResults;
+            ImportResults(savedResults.LastResults);
         }
 
         /// <summary>
@@ -235,9 +235,9 @@ namespace BitrateTool
         {
             var fileDialog = FileHelper.GetFileDialog(FileHelper.GetTemplateNameCanFD(m_Calculator));
 
-            var dialog = fileDialog.ShowDialog();
+            var saveResult = fileDialog.ShowDialog();
             // ShowDialog returns a nullable bool, and both false and null mean the user cancelled.
-            if (dialog != true)
+            if (saveResult != true)
             {
                 return;
             }

@@ -106,7 +106,7 @@ namespace BitrateTool
                 lsvResults.Items.Clear();
                 // Gateway searches keep only the results that the Ethernet gateway can use.
                 var results = m_Calculator.Mode == BitrateType.Gateway
-                    ? FilterEthernetresults(m_Calculator.LastResults)
+                    ? FilterEthernetResults(m_Calculator.LastResults)
                     : m_Calculator.LastResults;
                 foreach (SingleBitrate result in results)
                 {
@@ -131,7 +131,7 @@ namespace BitrateTool
         /// Keeps only results with TSEG1 in 2–16, TSEG2 in 1–8, SJW in 1–4 and BRP in 1–256, with
         /// all bounds inclusive.
         /// </summary>
-        private SingleBitrate[] FilterEthernetresults(SingleBitrate[] results)
+        private SingleBitrate[] FilterEthernetResults(SingleBitrate[] results)
         {
             return results
                 .Where(

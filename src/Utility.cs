@@ -38,7 +38,7 @@ namespace BitrateTool
         /// <summary>
         /// Classic CAN search: 500 kbit/s with 80 MHz as the only clock.
         /// </summary>
-        public static BitrateSeeker GetDefaultBitrateSeekerValus()
+        public static BitrateSeeker GetDefaultBitrateSeekerValues()
         {
             return new BitrateSeeker(500000, default(BitrateType), 75, 85, 8, 385, uint.MaxValue,
                 new ClockFrequency[] { ClockFrequency.Mhz_80 }, FilterOptions.Frequency);

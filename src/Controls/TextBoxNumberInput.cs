@@ -40,7 +40,7 @@ namespace BitrateTool.Controls
             }
             else
             {
-                e.Handled = !IsValidIntergerNumber(text);
+                e.Handled = !IsValidIntegerNumber(text);
             }
         }
 
@@ -48,15 +48,15 @@ namespace BitrateTool.Controls
         {
             // The separator comes from the current thread culture, so "1,5" is accepted under a
             // comma-separator culture and refused under a dot one.
-            string decimalSeperator = Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator;
+            string decimalSeparator = Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator;
 
             // Both checks must hold: TryParse alone would also accept signs, spaces and exponents,
             // and the character check alone would accept "1.2.3".
             return double.TryParse(number, out double result) &&
-                number.ToCharArray().All(c => char.IsDigit(c) || decimalSeperator.Contains(c));
+                number.ToCharArray().All(c => char.IsDigit(c) || decimalSeparator.Contains(c));
         }
 
-        private bool IsValidIntergerNumber(string number)
+        private bool IsValidIntegerNumber(string number)
         {
             // int.TryParse here still lets a leading "-" through, and any value beyond int range,
             // e.g. "2147483648", is refused.

@@ -105,13 +105,13 @@ namespace BitrateTool.Helpers
                 SingleBitrateDto arbitrationBitrate = SingleBitrateDtoMapper(item.ArbitrationBitrate);
                 SingleBitrateDto dataBitrate = SingleBitrateDtoMapper(item.DataBitrate);
                 
-                CanFDBitrateDto dataMapper = new CanFDBitrateDto(arbitrationBitrate, dataBitrate)
+                CanFDBitrateDto canFDBitrateDto = new CanFDBitrateDto(arbitrationBitrate, dataBitrate)
                 {
                     Frequency = item.Frequency,
                     IsValid = item.IsValid,
                 };
                 
-                lastResults.Add(dataMapper);
+                lastResults.Add(canFDBitrateDto);
             }
             
             

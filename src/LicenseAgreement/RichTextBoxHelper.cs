@@ -12,11 +12,7 @@ namespace BitrateTool.LicenseAgreement
     /// </summary>
     public class RichTextBoxHelper : DependencyObject
     {
-        /// <summary>
-        /// The getter is spelled "Rft" while the setter is "Rtf"; the names are used exactly as
-        /// they stand.
-        /// </summary>
-        public static string GetDocumentRft(DependencyObject obj)
+        public static string GetDocumentRtf(DependencyObject obj)
         {
             return (string)obj.GetValue(DocumentRtfProperty);
         }
@@ -37,7 +33,7 @@ namespace BitrateTool.LicenseAgreement
                         // RichTextBox.
                         RichTextBox richTextBox = (RichTextBox)obj;
                         
-                        string text = GetDocumentRft(richTextBox);
+                        string text = GetDocumentRtf(richTextBox);
                         
                         // Builds a new document on every change instead of editing the current
                         // one, so the old content is fully replaced.

@@ -37,7 +37,7 @@ namespace BitrateTool.Tests
 
         internal static BitrateSeeker ClassicSeeker()
         {
-            BitrateSeeker seeker = Utility.GetDefaultBitrateSeekerValus();
+            BitrateSeeker seeker = Utility.GetDefaultBitrateSeekerValues();
             seeker.Mode = BitrateType.Both;
             return seeker;
         }
