@@ -153,7 +153,7 @@ namespace BitrateTool
             PageSwitcher.StayOnTop = true;
             PageSwitcher.Switch(m_Splash_End = new Page6_GoodbyePage());
 
-            // delay the for a set amount
+            // delay for a set amount
             System.Threading.Tasks.Task.Delay(PageSwitcher.SplashDelay).ContinueWith(task =>
             {
                 Dispatcher.BeginInvoke(

@@ -70,7 +70,7 @@ namespace BitrateTool
                 this.Owner = Application.Current.MainWindow;
             }
 
-            //As per conventions, widow itslef is the Datacontext for this case.
+            //As per conventions, the window itself is the DataContext for this case.
             this.DataContext = this; //sets the datacontext for binding
         }
 

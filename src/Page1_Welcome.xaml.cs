@@ -27,7 +27,7 @@ namespace BitrateTool
         /// </summary>
         private void AdjustInformation()
         {
-            // delay the for a set amount
+            // delay for a set amount
             Task.Delay(PageSwitcher.SplashDelay).ContinueWith(task =>
             {
                 Dispatcher.BeginInvoke(

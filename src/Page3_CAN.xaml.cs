@@ -10,7 +10,7 @@ using BitrateTool.Controls;
 namespace BitrateTool
 {
     /// <summary>
-    /// Interaction logic for Page3.xaml
+    /// Interaction logic for Page3_CAN.xaml
     /// </summary>
     public partial class Page3_CAN : Page
     {
@@ -105,16 +105,14 @@ namespace BitrateTool
             double bitrate = m_Calculator.TargetedBitsPerSecond;
             // Picks the largest unit that keeps the shown value at or above 1, e.g. 500000 becomes
             // 500 kbit/s and 1000000 becomes 1 Mbit/s.
-            if (((bitrate) / (1e6)) >= 1)
+            if (bitrate / 1e6 >= 1)
             {
-                double newValue = (double)((bitrate) / (1e6));
-                txtBitrate.Text = Convert.ToString(newValue);
+                txtBitrate.Text = Convert.ToString(bitrate / 1e6);
                 cbbUnit.SelectedIndex = 2;
             }
-            else if (((bitrate) / (1000)) >= 1)
+            else if (bitrate / 1000 >= 1)
             {
-                double newValue = (double)((bitrate) / (1000));
-                txtBitrate.Text = Convert.ToString(newValue);
+                txtBitrate.Text = Convert.ToString(bitrate / 1000);
                 cbbUnit.SelectedIndex = 1;
             }
             else
@@ -163,11 +161,10 @@ namespace BitrateTool
             var textbox = sender as TextBox;
             string fulltextInput = textbox.Text + e.Text;
             String decimalSeparator = Thread.CurrentThread.CurrentCulture.NumberFormat.NumberDecimalSeparator;
-            double parseValue;
             // A keystroke is rejected unless the resulting text parses as a double and holds only
             // digits and the current culture's decimal separator, so signs and exponents cannot be
             // typed.
-            e.Handled = !double.TryParse(fulltextInput, out parseValue) || fulltextInput.ToCharArray().Any(c => !Char.IsDigit(c) && !(decimalSeparator.Contains(c)));
+            e.Handled = !double.TryParse(fulltextInput, out _) || fulltextInput.ToCharArray().Any(c => !Char.IsDigit(c) && !(decimalSeparator.Contains(c)));
         }
 
         /// <summary>

@@ -8,7 +8,7 @@ using BitrateTool.Controls;
 namespace BitrateTool
 {
     /// <summary>
-    /// Interaction logic for Page3.xaml
+    /// Interaction logic for Page3_CANFD.xaml
     /// </summary>
     public partial class Page3_CANFD : Page
     {
@@ -112,17 +112,15 @@ namespace BitrateTool
             double bitrate = m_Calculator.TargetedArbitrationBitsPerSecond;
             // Picks the largest unit that keeps the shown value at or above 1, e.g. 2000000
             // becomes 2 Mbit/s and 500000 becomes 500 kbit/s.
-            if (((bitrate) / (1e6)) >= 1)
+            if (bitrate / 1e6 >= 1)
             {
-                double newValue = (double)((bitrate) / (1e6));
-                txtBitrateStd.Text = Convert.ToString(newValue);
+                txtBitrateStd.Text = Convert.ToString(bitrate / 1e6);
                 cbbUnitStd.SelectedIndex = 2;
                 cbbUnitStd.Tag = 2;
             }
-            else if (((bitrate) / (1000)) >= 1)
+            else if (bitrate / 1000 >= 1)
             {
-                double newValue = (double)((bitrate) / (1000));
-                txtBitrateStd.Text = Convert.ToString(newValue);
+                txtBitrateStd.Text = Convert.ToString(bitrate / 1000);
                 cbbUnitStd.SelectedIndex = 1;
                 cbbUnitStd.Tag = 1;
             }
@@ -140,17 +138,15 @@ namespace BitrateTool
         {
             double bitrate = m_Calculator.TargetedDataBitsPerSecond;
             // Same unit choice for the data-phase rate: 8000000 is shown as 8 Mbit/s.
-            if (((bitrate) / (1e6)) >= 1)
+            if (bitrate / 1e6 >= 1)
             {
-                double newValue = (double)((bitrate) / (1e6));
-                txtBitrateFD.Text = Convert.ToString(newValue);
+                txtBitrateFD.Text = Convert.ToString(bitrate / 1e6);
                 cbbUnitFD.SelectedIndex = 2;
                 cbbUnitFD.Tag = 2;
             }
-            else if (((bitrate) / (1000)) >= 1)
+            else if (bitrate / 1000 >= 1)
             {
-                double newValue = (double)((bitrate) / (1000));
-                txtBitrateFD.Text = Convert.ToString(newValue);
+                txtBitrateFD.Text = Convert.ToString(bitrate / 1000);
                 cbbUnitFD.SelectedIndex = 1;
                 cbbUnitFD.Tag = 1;
             }
@@ -213,10 +209,9 @@ namespace BitrateTool
         {
             var textbox = sender as TextBox;
             string fulltextInput = textbox.Text + e.Text;
-            double parseValue;
             // Only parsability is checked here, so a leading sign or other text that
             // double.TryParse accepts can still be typed.
-            e.Handled = !(double.TryParse(fulltextInput, out parseValue));
+            e.Handled = !double.TryParse(fulltextInput, out _);
         }
 
 

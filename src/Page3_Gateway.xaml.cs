@@ -75,15 +75,13 @@ namespace BitrateTool
             // with Mbit/s and 250000 gives "250" with kbit/s.
             if ((targetedBitrate / 1000000) >= 1)
             {
-                double val = (targetedBitrate / 1000000);
-                this.txtBitrate.Text = Convert.ToString(val);
+                this.txtBitrate.Text = Convert.ToString(targetedBitrate / 1000000);
 
                 cbbUnit.SelectedIndex = 2;
             }
             else if ((targetedBitrate / 1000) >= 1)
             {
-                double val = (targetedBitrate / 1000);
-                this.txtBitrate.Text = Convert.ToString(val);
+                this.txtBitrate.Text = Convert.ToString(targetedBitrate / 1000);
 
                 cbbUnit.SelectedIndex = 1;
             }
@@ -132,7 +130,7 @@ namespace BitrateTool
         {
             // Tests the current text plus the new characters, ignoring caret position and
             // selection, so a keystroke is kept only if appending it still parses as a double.
-            e.Handled = !Double.TryParse(this.txtBitrate.Text + e.Text, out double value);
+            e.Handled = !Double.TryParse(this.txtBitrate.Text + e.Text, out _);
         }
 
         //check inputs and prevent wrong inputs

@@ -81,13 +81,11 @@ namespace BitrateTool
             // The largest unit that keeps the shown value at or above 1 is picked. For example,
             // 250000 is shown as 250 kbit/s and 1000000 as 1 Mbit/s.
             if (bitrate / 1000000 >= 1) {
-                double adjustBitrate = bitrate / 1000000;
-                txtBitrate.Text = Convert.ToString(adjustBitrate);
+                txtBitrate.Text = Convert.ToString(bitrate / 1000000);
                 cbbUnit.SelectedIndex = 2;            
             }
             else if (bitrate / 1000 >= 1) {
-                double adjustBitrate = bitrate / 1000;
-                txtBitrate.Text = Convert.ToString(adjustBitrate);
+                txtBitrate.Text = Convert.ToString(bitrate / 1000);
                 cbbUnit.SelectedIndex = 1;
             }
             else {
@@ -101,7 +99,7 @@ namespace BitrateTool
         /// </summary>
         void SetBitrateToleranceValue() {
             chbAllowDataBitrateDev.isCheckboxChecked = m_Calculator.AllowTolerance;
-            txtTolerance.Text = m_Calculator.BitrateTolerance.ToString(); ;
+            txtTolerance.Text = m_Calculator.BitrateTolerance.ToString();
         }
 
 
@@ -113,7 +111,7 @@ namespace BitrateTool
         /// </summary>
         bool CompileValues() {
             // The unit index doubles as the power of 1000: index 0 is bit/s, 1 is kbit/s, 2 is
-            // Mbit/s. For example, 0.5 with Mbit/s gives 0.5 * 1000^1... no: 0.5 * 1000^2 = 500000
+            // Mbit/s. For example, 0.5 with Mbit/s gives 0.5 * 1000^2 = 500000
             // bit/s. Reordering the unit items breaks this.
             double multiplicator = Math.Pow(1000, cbbUnit.SelectedIndex);
             double bitrate = Convert.ToDouble(txtBitrate.Text);
@@ -131,10 +129,9 @@ namespace BitrateTool
         #region Event Handlers
 
         private void txtDoubleInput_PreviewTextInput(object sender, TextCompositionEventArgs e) {
-            double result;
             // The keystroke is rejected unless the text with it appended still parses as a double.
             // The check always reads txtBitrate, whatever box raised the event.
-            e.Handled = !double.TryParse(txtBitrate.Text + e.Text, out result);
+            e.Handled = !double.TryParse(txtBitrate.Text + e.Text, out _);
         }
 
         private void txtDoubleInput_PreviewExecuted(object sender, ExecutedRoutedEventArgs e) {

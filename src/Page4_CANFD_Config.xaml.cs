@@ -197,10 +197,9 @@ namespace BitrateTool
         }
 
         private void txtInput_PreviewTextInput(object sender, TextCompositionEventArgs e) {
-            int result;
             // The sender's text with the new character appended must still parse as an int. This
             // blocks decimals and signs after the first digit.
-            e.Handled = !int.TryParse((sender as TextBox)?.Text + e.Text, out result);
+            e.Handled = !int.TryParse((sender as TextBox)?.Text + e.Text, out _);
         }
 
         private void txtTimeQuanta_LostFocus(object sender, RoutedEventArgs e) {

@@ -126,12 +126,10 @@ namespace BitrateTool
         /// <param name="sender"> TextBox </param>
         private void txtInput_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
-            var readValue = 0;
             // The whole would-be text is parsed, not just the new character, so a sign or a value
             // too large for int is rejected. The check runs on the existing text plus the typed
             // text, which assumes typing at the end.
-            var isInt = int.TryParse((sender as TextBox)?.Text + e.Text, out readValue);
-            e.Handled = !isInt;
+            e.Handled = !int.TryParse((sender as TextBox)?.Text + e.Text, out _);
         }
 
         /// <summary>
@@ -143,11 +141,11 @@ namespace BitrateTool
 
             // An empty box or a value below the limit becomes the minimum, so the int.Parse calls
             // below always get a number.
-            if ((inputBox.Text == string.Empty) || int.Parse(inputBox.Text) < (int)m_dataRanges.MinimumTimeQuanta)
+            if ((inputBox.Text == string.Empty) || int.Parse(inputBox.Text) < m_dataRanges.MinimumTimeQuanta)
             {
                 inputBox.Text = m_dataRanges.MinimumTimeQuanta.ToString();
             }
-            if (int.Parse(inputBox.Text) > (int)m_dataRanges.MaximumTimeQuanta)
+            if (int.Parse(inputBox.Text) > m_dataRanges.MaximumTimeQuanta)
             {
                 inputBox.Text = m_dataRanges.MaximumTimeQuanta.ToString();
             }

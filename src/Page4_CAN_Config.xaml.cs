@@ -181,9 +181,7 @@ namespace BitrateTool
         /// <param name="sender"> TextBox </param>
         private void txtInput_PreviewTextInput(object sender, TextCompositionEventArgs e)
         {
-            var readValue = 0;
-            var isInt = int.TryParse((sender as TextBox)?.Text + e.Text, out readValue);
-            e.Handled = !isInt;
+            e.Handled = !int.TryParse((sender as TextBox)?.Text + e.Text, out _);
         }
 
         /// <summary>

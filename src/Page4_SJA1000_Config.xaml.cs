@@ -136,12 +136,9 @@ namespace BitrateTool
 		private void txtInput_PreviewTextInput(object sender, TextCompositionEventArgs e)
 		{
 			//Only integer can be added
-			int result = 0;
-			string text = (sender as TextBox)?.Text;
-
 			// Checks the existing text with the new characters appended, so a keystroke is
 			// rejected when the result would not parse as an int.
-			e.Handled = !int.TryParse(text + e.Text, out result);
+			e.Handled = !int.TryParse((sender as TextBox)?.Text + e.Text, out _);
 		}
 
 		private void txtTimeQuanta_LostFocus(object sender, RoutedEventArgs e)

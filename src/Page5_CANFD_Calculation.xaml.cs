@@ -121,8 +121,7 @@ namespace BitrateTool
                                         }
                                         // The caption shows the result count, for example
                                         // "Calculation Results (12)" for twelve entries.
-                                        string resultText = $"{Properties.Resources.EN_CalculationResults} ({m_Calculator.LastResults.Length})";
-                                        grbResults.Content = resultText;
+                                        grbResults.Content = $"{Properties.Resources.EN_CalculationResults} ({m_Calculator.LastResults.Length})";
 
                                     }));
             // Each page subscribes once per lookup. Detaching here keeps a reused calculator from
@@ -134,8 +133,7 @@ namespace BitrateTool
         {
             lsvResults.Items.Clear();
 
-            CanFDBitrateDto[] arrayResults = savedResults.ToArray();
-            foreach (var item in arrayResults)
+            foreach (var item in savedResults)
             {
                 // Count is read before the add, so entries are numbered from 1. For three saved
                 // entries the numbers are 1, 2 and 3.
@@ -147,8 +145,7 @@ namespace BitrateTool
                 lsvResults.SelectedIndex = 0;
                 lsvResults.Focus();
             }
-            string resultText = $"{Properties.Resources.EN_CalculationResults} ({arrayResults.Length})";
-            grbResults.Content = resultText;
+            grbResults.Content = $"{Properties.Resources.EN_CalculationResults} ({savedResults.Count})";
             // This flag is set only by the import path. Page_Loaded, back navigation and copy read
             // it to know that the list holds CanFDBitrateViewItemDto entries and that no
             // calculator is attached.
@@ -168,7 +165,7 @@ namespace BitrateTool
             }
             // Saving works from m_Calculator, and the import constructor never sets it, so Save is
             // greyed out and disabled for imported results.
-            btnSave.iconColor = new SolidColorBrush(Color.FromRgb(96, 98, 104));
+            btnSave.iconColor = Application.Current.Resources["svgDisabled"] as SolidColorBrush;
             btnSave.isButtonEnabled = false;
         }
 

@@ -72,15 +72,15 @@ namespace BitrateTool
 
             //Disable save button
             this.btnSave.isButtonEnabled = false;
-            this.btnSave.iconColor = Application.Current.Resources[(string)"svgDisabled"] as System.Windows.Media.SolidColorBrush;
+            this.btnSave.iconColor = Application.Current.Resources["svgDisabled"] as System.Windows.Media.SolidColorBrush;
 
             //Disable back button
             this.btnBack.isButtonEnabled = false;
-            this.btnBack.iconColor = Application.Current.Resources[(string)"svgDisabled"] as System.Windows.Media.SolidColorBrush;
+            this.btnBack.iconColor = Application.Current.Resources["svgDisabled"] as System.Windows.Media.SolidColorBrush;
 
             //Enable check button
             this.btnCheck.isButtonEnabled = true;
-            this.btnCheck.iconColor = Application.Current.Resources[(string)"svgEnabled"] as System.Windows.Media.SolidColorBrush;
+            this.btnCheck.iconColor = Application.Current.Resources["svgEnabled"] as System.Windows.Media.SolidColorBrush;
             
             //Set result page text to bitratestring
             txtBitratStringInput.Text = m_bitrateStringHelper.BitrateString;
@@ -119,8 +119,7 @@ namespace BitrateTool
                     lsvResults.Focus();
                 }
                 // The count is results.Length, which matches the number of rows just added.
-                string labelContentChangeString =  String.Format("{0} ({1})", Properties.Resources.EN_CalculationResults, results.Length);
-                grbResults.Content = labelContentChangeString;
+                grbResults.Content = String.Format("{0} ({1})", Properties.Resources.EN_CalculationResults, results.Length);
             }));
 
             // unregister from event
@@ -160,8 +159,7 @@ namespace BitrateTool
                 lsvResults.Focus();
             }
 
-            string labelContentChangeString = String.Format("{0}({1})", Properties.Resources.EN_CalculationResults, savedResults.Count());
-            grbResults.Content = labelContentChangeString;
+            grbResults.Content = String.Format("{0}({1})", Properties.Resources.EN_CalculationResults, savedResults.Count());
 
             m_ImportResult = true;
         }
@@ -180,7 +178,7 @@ namespace BitrateTool
             {
                 // Imported results cannot be saved again. This runs on every Loaded event, after
                 // the constructor, so it sets the button state each time the page is shown.
-                this.btnSave.iconColor = new System.Windows.Media.SolidColorBrush(System.Windows.Media.Color.FromRgb(96, 98, 104));
+                this.btnSave.iconColor = Application.Current.Resources["svgDisabled"] as System.Windows.Media.SolidColorBrush;
                 this.btnSave.isButtonEnabled = false;
             }
         }
@@ -429,12 +427,12 @@ namespace BitrateTool
             if (m_bitrateStringHelper.BitrateValid)
             {
                 this.btnStringInputNext.isButtonEnabled = true;
-                this.btnStringInputNext.iconColor = Application.Current.Resources[(string)"svgEnabled"] as System.Windows.Media.SolidColorBrush;
+                this.btnStringInputNext.iconColor = Application.Current.Resources["svgEnabled"] as System.Windows.Media.SolidColorBrush;
             }
             else
             {
                 this.btnStringInputNext.isButtonEnabled = false;
-                this.btnStringInputNext.iconColor = Application.Current.Resources[(string)"svgDisabled"] as System.Windows.Media.SolidColorBrush;
+                this.btnStringInputNext.iconColor = Application.Current.Resources["svgDisabled"] as System.Windows.Media.SolidColorBrush;
             }
         }
     }

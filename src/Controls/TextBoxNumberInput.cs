@@ -52,7 +52,7 @@ namespace BitrateTool.Controls
 
             // Both checks must hold: TryParse alone would also accept signs, spaces and exponents,
             // and the character check alone would accept "1.2.3".
-            return double.TryParse(number, out double result) &&
+            return double.TryParse(number, out _) &&
                 number.ToCharArray().All(c => char.IsDigit(c) || decimalSeparator.Contains(c));
         }
 
@@ -60,7 +60,7 @@ namespace BitrateTool.Controls
         {
             // int.TryParse here still lets a leading "-" through, and any value beyond int range,
             // e.g. "2147483648", is refused.
-            return int.TryParse(number, out int result);
+            return int.TryParse(number, out _);
         }
 
         private void TextBoxNumberInput_PreviewExecuted(object sender, ExecutedRoutedEventArgs e)

@@ -79,9 +79,9 @@ namespace BitrateTool.Model
         {
             this.Type = (mode == 0 ? BitrateType.SJA1000 : mode);
             Frequency = frequency == 0 ? ClockFrequency.Mhz_08 : frequency;
-            this.BRP = brp == 0 ? (byte)1 : brp;
-            this.TSEG1 = tseg1 == 0 ? (byte)1 : tseg1;
-            this.TSEG2 = tseg2 == 0 ? (byte)1 : tseg2;
+            this.BRP = brp == 0 ? 1 : brp;
+            this.TSEG1 = tseg1 == 0 ? 1 : tseg1;
+            this.TSEG2 = tseg2 == 0 ? 1 : tseg2;
             this.SJW = sjw == 0 ? tseg2 : sjw;
             this.m_SampleCount = samples;
         }
@@ -118,9 +118,9 @@ namespace BitrateTool.Model
         /// </summary>
         public static string MillisecondsToString(double millis)
         {
-            if ((millis * (double)1000) >= 1)
+            if ((millis * 1000) >= 1)
             {
-                return (millis * (double)1000).ToString("F3") + " ms";
+                return (millis * 1000).ToString("F3") + " ms";
             }
             else if ((millis * 1e+6) < 1)
             {
@@ -128,7 +128,7 @@ namespace BitrateTool.Model
             }
             else
             {
-                return (millis * (double)1e+6).ToString("F3") + " μs";
+                return (millis * 1e+6).ToString("F3") + " μs";
             }
         }
 
