@@ -5,8 +5,8 @@ using System.Windows.Controls.Primitives;
 namespace BitrateTool
 {
     /// <summary>
-    /// Contract for the host that switches pages; GoBack and GoForward return bool, presumably
-    /// whether navigation happened.
+    /// Contract for the host that switches pages; GoBack and GoForward return whether
+    /// navigation happened.
     /// </summary>
     public interface IPageSwitcher
     {
